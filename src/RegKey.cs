@@ -1,0 +1,52 @@
+using Microsoft.Win32;
+
+class RegKey
+{
+    /// <summary>
+    /// Removes the add-on's keys under HKLM\SOFTWARE\MellaDor, then the vendor key itself once
+    /// nothing else remains under it. Writing to HKLM needs administrative rights.
+    /// </summary>
+    static void Main()
+    {
+        RegistryKey parentKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\MellaDor", true);
+        {
+            if (parentKey != null)
+            {
+                RegistryKey subKey = parentKey.OpenSubKey("SPMStorageModule", true);
+                if (subKey != null)
+                {
+
+                    // Children are deleted before the key itself is removed.
+                    foreach (string s in subKey.GetSubKeyNames())
+                    {
+                        subKey.DeleteSubKeyTree(s);
+                    }
+                    subKey.Close();
+                    parentKey.DeleteSubKeyTree("SPMStorageModule");
+                }
+
+                RegistryKey subKey1 = parentKey.OpenSubKey("Storage Provisioning Manager", true);
+                if (subKey1 != null)
+                {
+
+                    foreach (string s1 in subKey1.GetSubKeyNames())
+                    {
+                        subKey1.DeleteSubKeyTree(s1);
+                    }
+                    subKey1.Close();
+                    parentKey.DeleteSubKeyTree("Storage Provisioning Manager");
+                }
+
+            }
+            // Reopened so SubKeyCount reflects the deletions above; an earlier handle could still
+            // count removed keys.
+            parentKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\MellaDor", true);
+            // Only an empty vendor key is removed, so other products' settings stay.
+            if (parentKey != null && parentKey.SubKeyCount == 0)
+            {
+                RegistryKey parent = Registry.LocalMachine.OpenSubKey("SOFTWARE", true);
+                parent.DeleteSubKeyTree("MellaDor");
+            }
+        }
+    }
+}
