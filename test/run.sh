@@ -1,7 +1,7 @@
 #!/usr/bin/env bash
 # Runs RegKey against a temporary Mono machine store.
 set -u
-dotnet build -o out > /dev/null || exit 1
+dotnet build -o out -v q -nologo || exit 1
 export MONO_REGISTRY_PATH=$(mktemp -d)
 trap 'rm -rf "$MONO_REGISTRY_PATH"' EXIT
 software=$MONO_REGISTRY_PATH/LocalMachine/software
