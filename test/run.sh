@@ -11,7 +11,7 @@ pass=0 fail=0
 # Takes a name, a check, and the keys to lay under the vendor key in an empty store.
 run_case()
 {
-    rm -rf "$MONO_REGISTRY_PATH"/*
+    rm -rf "$software"
     mkdir -p "$software"
     for key in "${@:3}"; do mkdir -p "$vendor/$key"; done
     if mono out/RegKey.exe && eval "$2"; then pass=$((pass + 1)); else fail=$((fail + 1)); echo "FAIL: $1"; fi
