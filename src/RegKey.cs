@@ -37,6 +37,8 @@ class RegKey
                     parentKey.DeleteSubKeyTree("Storage Provisioning Manager");
                 }
 
+                // Closed here, since the variable is given a new handle below.
+                parentKey.Close();
             }
             // Reopened so SubKeyCount reflects the deletions above; an earlier handle could still
             // count removed keys.
@@ -46,6 +48,11 @@ class RegKey
             {
                 RegistryKey parent = Registry.LocalMachine.OpenSubKey("SOFTWARE", true);
                 parent.DeleteSubKeyTree("MellaDor");
+                parent.Close();
+            }
+            if (parentKey != null)
+            {
+                parentKey.Close();
             }
         }
     }
