@@ -12,28 +12,28 @@ class RegKey
         {
             if (parentKey != null)
             {
-                RegistryKey subKey = parentKey.OpenSubKey("SPMStorageModule", true);
-                if (subKey != null)
+                RegistryKey storageModuleKey = parentKey.OpenSubKey("SPMStorageModule", true);
+                if (storageModuleKey != null)
                 {
 
                     // Children are deleted before the key itself is removed.
-                    foreach (string s in subKey.GetSubKeyNames())
+                    foreach (string s in storageModuleKey.GetSubKeyNames())
                     {
-                        subKey.DeleteSubKeyTree(s);
+                        storageModuleKey.DeleteSubKeyTree(s);
                     }
-                    subKey.Close();
+                    storageModuleKey.Close();
                     parentKey.DeleteSubKeyTree("SPMStorageModule");
                 }
 
-                RegistryKey subKey1 = parentKey.OpenSubKey("Storage Provisioning Manager", true);
-                if (subKey1 != null)
+                RegistryKey provisioningManagerKey = parentKey.OpenSubKey("Storage Provisioning Manager", true);
+                if (provisioningManagerKey != null)
                 {
 
-                    foreach (string s1 in subKey1.GetSubKeyNames())
+                    foreach (string s1 in provisioningManagerKey.GetSubKeyNames())
                     {
-                        subKey1.DeleteSubKeyTree(s1);
+                        provisioningManagerKey.DeleteSubKeyTree(s1);
                     }
-                    subKey1.Close();
+                    provisioningManagerKey.Close();
                     parentKey.DeleteSubKeyTree("Storage Provisioning Manager");
                 }
 
