@@ -17,9 +17,9 @@ class RegKey
                 {
 
                     // Children are deleted before the key itself is removed.
-                    foreach (string s in storageModuleKey.GetSubKeyNames())
+                    foreach (string childName in storageModuleKey.GetSubKeyNames())
                     {
-                        storageModuleKey.DeleteSubKeyTree(s);
+                        storageModuleKey.DeleteSubKeyTree(childName);
                     }
                     storageModuleKey.Close();
                     parentKey.DeleteSubKeyTree("SPMStorageModule");
@@ -29,9 +29,9 @@ class RegKey
                 if (provisioningManagerKey != null)
                 {
 
-                    foreach (string s1 in provisioningManagerKey.GetSubKeyNames())
+                    foreach (string childName in provisioningManagerKey.GetSubKeyNames())
                     {
-                        provisioningManagerKey.DeleteSubKeyTree(s1);
+                        provisioningManagerKey.DeleteSubKeyTree(childName);
                     }
                     provisioningManagerKey.Close();
                     parentKey.DeleteSubKeyTree("Storage Provisioning Manager");
