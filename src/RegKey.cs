@@ -46,9 +46,9 @@ class RegKey
             // Only an empty vendor key is removed, so other products' settings stay.
             if (parentKey != null && parentKey.SubKeyCount == 0)
             {
-                RegistryKey parent = Registry.LocalMachine.OpenSubKey("SOFTWARE", true);
-                parent.DeleteSubKeyTree("MellaDor");
-                parent.Close();
+                RegistryKey softwareKey = Registry.LocalMachine.OpenSubKey("SOFTWARE", true);
+                softwareKey.DeleteSubKeyTree("MellaDor");
+                softwareKey.Close();
             }
             if (parentKey != null)
             {
